@@ -1143,6 +1143,15 @@ namespace VCUtility
                         
                     }));
                 }
+                else
+                {
+                    listViewVCList.Items[DeviceNumber].SubItems[3].Text = ModelName;
+                    listViewVCList.Items[DeviceNumber].SubItems[4].Text = DeviceName;
+                    listViewVCList.Items[DeviceNumber].SubItems[5].Text = FWVersion;
+                    listViewVCList.Items[DeviceNumber].SubItems[7].Text = MacAddr;
+                    listViewVCList.Items[DeviceNumber].SubItems[2].ForeColor = Color.Black;
+                    listViewVCList.Items[DeviceNumber].SubItems[2].Text = LoginResult;
+                }
                 
             }
 

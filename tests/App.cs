@@ -128,7 +128,14 @@ namespace VCUtility.Tests
 
         public void WaitStatus(int row, string status, int seconds = 15)
         {
-            WaitFor(() => Ui(() => List.Items.Count > row && List.Items[row].SubItems[2].Text == status), seconds);
+            try
+            {
+                WaitFor(() => Ui(() => List.Items.Count > row && List.Items[row].SubItems[2].Text == status), seconds);
+            }
+            catch (TimeoutException)
+            {
+                throw new TimeoutException("row " + row + " not " + status + ": " + string.Join(" / ", Rows()));
+            }
         }
 
         // Fills the Login fields and clicks "Add into the list".

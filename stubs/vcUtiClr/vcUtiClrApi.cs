@@ -146,6 +146,7 @@ namespace vcUtiClr
         }
 
         // Sends [login, cmd] to /docmd; ErrMsg is left empty when the device answers OK to both.
+        // Each request has a connection of its own: a device drops idle ones and reboots.
         private string DoCmd(int ch, string credential, string cmd)
         {
             Channel c = channels[ch];
@@ -155,6 +156,7 @@ namespace vcUtiClr
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(c.Url + "/docmd?jdoc=" + Uri.EscapeDataString(jdoc));
                 request.Timeout = 5000;
+                request.KeepAlive = false;
                 string answer;
                 using (WebResponse response = request.GetResponse())
                 using (StreamReader reader = new StreamReader(response.GetResponseStream()))
@@ -162,12 +164,14 @@ namespace vcUtiClr
                     answer = reader.ReadToEnd();
                 }
                 Debug(ch, "answer " + answer);
-                c.ErrMsg = "";
-                foreach (Match m in Regex.Matches(answer, "\"result\":\"((?:[^\"\\\\]|\\\\.)*)\""))
+                MatchCollection results = Regex.Matches(answer, "\"result\":\"((?:[^\"\\\\]|\\\\.)*)\"");
+                c.ErrMsg = results.Count < 2 ? "No answer to " + cmd : "";
+                foreach (Match m in results)
                 {
-                    if (m.Groups[1].Value != "OK" && c.ErrMsg == "")
+                    if (m.Groups[1].Value != "OK")
                     {
                         c.ErrMsg = m.Groups[1].Value;
+                        break;
                     }
                 }
                 return answer;
@@ -190,6 +194,7 @@ namespace vcUtiClr
             {
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(c.Url + path + "?session=" + c.Session);
                 request.Method = method;
+                request.KeepAlive = false;
                 request.Timeout = System.Threading.Timeout.Infinite;
                 request.ReadWriteTimeout = 60000;
                 c.Transfer = request;
