@@ -40,7 +40,7 @@ namespace VCUtility.Tests
                 app.CloseBox();
                 app.Add("Room C", "127.0.0.3", "");
                 app.CloseBox();
-                Assert.Equal(1, app.Rows().Length);
+                Assert.Single(app.Rows());
                 Assert.Single(App.SavedList());
             }
         }
