@@ -34,7 +34,7 @@ namespace SocketIOClient
 
         public void Emit(string eventName, object payload)
         {
-            socket.EmitAsync(eventName, payload).Wait();
+            socket.EmitAsync(eventName, payload);
         }
 
         public void On(string eventName, Action<Message> action)
