@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -140,8 +141,11 @@ namespace VCUtility
             {
                 ThreadRelogin();
             });
-            ThreadRunning.Add(true);
-            Threads.Add(ThreadReLogin);
+            lock (ThreadLock)
+            {
+                ThreadRunning.Add(true);
+                Threads.Add(ThreadReLogin);
+            }
             ThreadReLogin.Start();
 
         }
@@ -371,12 +375,17 @@ namespace VCUtility
             listViewVCList.Items[listViewVCList.Items.Count - 1].UseItemStyleForSubItems = false;
             Passwords.Add(textBoxPassword.Text);
 
+            String tmpIP = textBoxIP.Text, tmpPassword = textBoxPassword.Text;
+            Int32 tmpIndex = listViewVCList.Items.Count - 1;
             Thread ThreadLogin = new Thread(() =>
             {
-                Login(textBoxIP.Text, textBoxPassword.Text, listViewVCList.Items.Count - 1, true);
+                Login(tmpIP, tmpPassword, tmpIndex, true);
             });
-            ThreadRunning.Add(true);
-            Threads.Add(ThreadLogin);
+            lock (ThreadLock)
+            {
+                ThreadRunning.Add(true);
+                Threads.Add(ThreadLogin);
+            }
             ThreadLogin.Start();
 
 
@@ -388,7 +397,7 @@ namespace VCUtility
             {
                 string SpecificNameTemp = textBoxSpecificName.Text.Replace(" ", "%20");
                 string IPAddress = textBoxIP.Text.Replace(" ", "%20");
-                string Password = textBoxPassword.Text.Replace(" ", "%20");
+                string Password = ProtectPassword(textBoxPassword.Text.Replace(" ", "%20"));
 
                 sw.WriteLine(SpecificNameTemp + " " + IPAddress + " " + Password);
             }
@@ -495,8 +504,11 @@ namespace VCUtility
                     {
                         Login(IP, Passwords[tmpIndex], tmpIndex, false);
                     });
-                    ThreadRunning.Add(true);
-                    Threads.Add(ThreadLogin);
+                    lock (ThreadLock)
+                    {
+                        ThreadRunning.Add(true);
+                        Threads.Add(ThreadLogin);
+                    }
                     ThreadLogin.Start();
                 }
 
@@ -534,23 +546,29 @@ namespace VCUtility
                 {
                     if (listViewVCList.Items[i].SubItems[2].Text == "UPLOADING")
                     {                        
+                        Boolean IsOver80 = false;
                         for(Int32 j = 0; j < ProgressBars.Count; j++)
                         {
                             if (listViewVCList.Items[i].SubItems[6].Text == ProgressBars[j].Name)
                             {
                                 if (ProgressBars[j].Value > 80)
                                 {
-                                    return; //怕load firmware 途中按下Logout會中斷load 因此此處要限制 80% 之後不能中斷
+                                    IsOver80 = true; //怕load firmware 途中按下Logout會中斷load 因此此處要限制 80% 之後不能中斷
                                 }
                             }
                         }                        
+                        if (IsOver80)
+                            continue;
 
                         Thread ThreadFWUpgradeAbort = new Thread(() =>
                         {
                             AbortFirmwareUpgrade(tmpIndex);
                         });
-                        Threads.Add(ThreadFWUpgradeAbort);
-                        ThreadRunning.Add(true);
+                        lock (ThreadLock)
+                        {
+                            Threads.Add(ThreadFWUpgradeAbort);
+                            ThreadRunning.Add(true);
+                        }
                         ThreadFWUpgradeAbort.Start();
                     }
 
@@ -620,8 +638,11 @@ namespace VCUtility
             {
                 FirmwareUpgrade(textBoxFirmwarePath.Text, CheckedDevices);
             });
-            Threads.Add(ThreadFirmwareUpgrade);
-            ThreadRunning.Add(true);
+            lock (ThreadLock)
+            {
+                Threads.Add(ThreadFirmwareUpgrade);
+                ThreadRunning.Add(true);
+            }
             ThreadFirmwareUpgrade.Start();
         }
 
@@ -667,8 +688,11 @@ namespace VCUtility
                                 {
                                     PBImportApply(textBoxPBPath.Text, tmpIndex);
                                 });
-                                Threads.Add(ThreadPBImport);
-                                ThreadRunning.Add(true);
+                                lock (ThreadLock)
+                                {
+                                    Threads.Add(ThreadPBImport);
+                                    ThreadRunning.Add(true);
+                                }
                                 ThreadPBImport.Start();
                             }                                    
                         }
@@ -686,8 +710,11 @@ namespace VCUtility
                 {
                     LogExportApply(textBoxExportLogPath.Text);
                 });
-                Threads.Add(ThreadLogExport);
-                ThreadRunning.Add(true);
+                lock (ThreadLock)
+                {
+                    Threads.Add(ThreadLogExport);
+                    ThreadRunning.Add(true);
+                }
                 ThreadLogExport.Start();
             }
         }
@@ -999,7 +1026,7 @@ namespace VCUtility
                     SplitString = line.Split(' ');
                     String SpecificName = SplitString[0].Replace("%20", " ");
                     String IP = SplitString[1].Replace("%20", " ");
-                    String Password = SplitString[2].Replace("%20", " ");
+                    String Password = UnprotectPassword(SplitString[2]).Replace("%20", " ");
 
                     #region 一次一台進行登入
                     //UI調整
@@ -1024,8 +1051,11 @@ namespace VCUtility
                     {
                         Login(IP, Password, tmpIndex, true);
                     });
-                    ThreadRunning.Add(true);
-                    Threads.Add(ThreadLogin);
+                    lock (ThreadLock)
+                    {
+                        ThreadRunning.Add(true);
+                        Threads.Add(ThreadLogin);
+                    }
                     ThreadLogin.Start();
                     #endregion
 
@@ -1228,8 +1258,11 @@ namespace VCUtility
                         {
                             ReLogin(IP, Passwords[tmpIndex], tmpIndex);
                         });
-                        ThreadRunning.Add(true);
-                        Threads.Add(ThreadLogin);
+                        lock (ThreadLock)
+                        {
+                            ThreadRunning.Add(true);
+                            Threads.Add(ThreadLogin);
+                        }
                         ThreadLogin.Start();
                     }
 
@@ -1452,7 +1485,7 @@ namespace VCUtility
 
                     if (ConnectResult == false) //防止Logout對空的連線會卡死
                     {
-                        break;
+                        continue;
                     }
 
                     vcUApiOBJs.vcUtipt_Logout(i);
@@ -1493,11 +1526,29 @@ namespace VCUtility
                 {
                     string SpecificNameTemp = listViewVCList.Items[i - 1].SubItems[1].Text.Replace(" ", "%20");
                     string IPAddress = listViewVCList.Items[i - 1].SubItems[6].Text.Replace(" ", "%20");
-                    string Password = Passwords[i - 1].Replace(" ", "%20");
+                    string Password = ProtectPassword(Passwords[i - 1].Replace(" ", "%20"));
 
                     sw.WriteLine(SpecificNameTemp + " " + IPAddress + " " + Password);
                     listViewVCList.Items[i - 1].SubItems[0].Text = i.ToString();
                 }
+            }
+        }
+
+        //Passwords are kept in VC.bin protected for the current user
+        private static String ProtectPassword(String Password)
+        {
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(Password), null, DataProtectionScope.CurrentUser));
+        }
+
+        private static String UnprotectPassword(String SavedPassword)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(SavedPassword), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception e) when (e is FormatException || e is CryptographicException)
+            {
+                return SavedPassword; //a list saved in plain text before
             }
         }
 
@@ -1558,8 +1609,8 @@ namespace VCUtility
                     }
                 }
 
-                ProgressBars.Add(myProgressBar);
-                DeviceProcessingCounter++;
+                listViewVCList.Invoke(new MethodInvoker(() => { ProgressBars.Add(myProgressBar); }));
+                Interlocked.Increment(ref DeviceProcessingCounter);
 
                 Console.WriteLine("create new thread FirmwareUpgradeOneDevice : " + Threads.Count.ToString());
 
@@ -1567,8 +1618,11 @@ namespace VCUtility
                 {
                     FirmwareUpgradeOneDevice(FirmwarePath, CheckedDevices[tmpIndex]);
                 });
-                Threads.Add(ThreadFirmwareUpgradeOneDevice);
-                ThreadRunning.Add(true);
+                lock (ThreadLock)
+                {
+                    Threads.Add(ThreadFirmwareUpgradeOneDevice);
+                    ThreadRunning.Add(true);
+                }
                 ThreadFirmwareUpgradeOneDevice.Start();
             }
 
@@ -1637,7 +1691,7 @@ namespace VCUtility
                         }
                     }
 
-                    DeviceProcessingCounter--;
+                    Interlocked.Decrement(ref DeviceProcessingCounter);
                     return;
                 }
 
@@ -1673,7 +1727,7 @@ namespace VCUtility
 
             }
 
-            DeviceProcessingCounter--;
+            Interlocked.Decrement(ref DeviceProcessingCounter);
 
 
             lock (ThreadLock)
@@ -1816,6 +1870,7 @@ namespace VCUtility
                     {
                         if (!listViewVCList.Items[i].SubItems[8].Text.Contains("Processing"))
                         {
+                            String LastProcessing = listViewVCList.Items[i].SubItems[8].Text;
                             listViewVCList.Items[i].SubItems[8].Text = "Processing Export Phonebook";
 
                             String ExportPathWithFileName;
@@ -1827,7 +1882,10 @@ namespace VCUtility
                             Boolean IsConnected;
                             IsConnected = vcUApiOBJs.vcUtipt_TestConnect(i);
                             if (IsConnected == false)
-                                return;
+                            {
+                                listViewVCList.Items[i].SubItems[8].Text = LastProcessing;
+                                continue;
+                            }
 
                             String ExportResult = vcUApiOBJs.vcUtipt_exportPhoneBook(i, ExportPathWithFileName);
                             Console.WriteLine(ExportResult);
@@ -1946,8 +2004,11 @@ namespace VCUtility
                 {
                     ShowApplyProgress(CheckedDevices[tmpIndex]);
                 });
-                ThreadRunning.Add(true);
-                Threads.Add(ThreadShowApplyProgress);
+                lock (ThreadLock)
+                {
+                    ThreadRunning.Add(true);
+                    Threads.Add(ThreadShowApplyProgress);
+                }
                 ThreadShowApplyProgress.Start();
                 Int32 ProgressBarThreadID = ThreadShowApplyProgress.ManagedThreadId;
 
@@ -1972,12 +2033,15 @@ namespace VCUtility
                 {
                     LogExportApplyOneDevice(CheckedDevices[tmpIndex], LogPathWithFileName, ProgressBarThreadID);
                 });
-                ThreadRunning.Add(true);
-                Threads.Add(ThreadLogExportApplyOneDevice);
+                lock (ThreadLock)
+                {
+                    ThreadRunning.Add(true);
+                    Threads.Add(ThreadLogExportApplyOneDevice);
+                }
                 ThreadLogExportApplyOneDevice.Start();
 
 
-                DeviceProcessingCounter++;
+                Interlocked.Increment(ref DeviceProcessingCounter);
             }
 
 
@@ -2018,7 +2082,7 @@ namespace VCUtility
             String ExportResult = vcUApiOBJs.vcUtipt_exportLog(DeviceNumber, LogExportPath);
             Console.WriteLine(ExportResult);
 
-            DeviceProcessingCounter--;
+            Interlocked.Decrement(ref DeviceProcessingCounter);
             Int32 i, j, k, l;
 
             lock(ThreadLock)

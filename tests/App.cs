@@ -41,7 +41,8 @@ namespace VCUtility.Tests
 
         public void Dispose()
         {
-            process.Kill();
+            if (!process.HasExited)
+                process.Kill();
             process.WaitForExit();
         }
     }
@@ -165,9 +166,10 @@ namespace VCUtility.Tests
             return caption;
         }
 
+        // The saved device list, each line without its password.
         public static string[] SavedList()
         {
-            return File.ReadAllLines(ListFile);
+            return File.ReadAllLines(ListFile).Select(l => l.Substring(0, l.LastIndexOf(' '))).ToArray();
         }
 
         public bool Running { get { return uiThread.IsAlive; } }

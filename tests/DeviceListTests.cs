@@ -25,23 +25,30 @@ namespace VCUtility.Tests
         }
 
         [Fact]
-        public void Add_LogsInAndSaves_AndRefusesMistakes()
+        public void Add_LogsInAndSavesThePasswordProtected_AndRefusesMistakes()
         {
+            string[] saved;
             using (new Device("127.0.0.2", "1234"))
-            using (var app = new App())
             {
-                app.Add("Room A", "127.0.0.2", "1234");
-                app.WaitStatus(0, "Connected");
-                Assert.Equal(new[] { "Room%20A 127.0.0.2 1234" }, App.SavedList());
+                using (var app = new App())
+                {
+                    app.Add("Room A", "127.0.0.2", "1234");
+                    app.WaitStatus(0, "Connected");
+                    Assert.Equal(new[] { "Room%20A 127.0.0.2" }, App.SavedList());
+                    saved = File.ReadAllLines(Path.Combine(App.DataPath, "VC.bin"));
+                    Assert.DoesNotContain("1234", saved[0].Split(' ')[2]);
 
-                app.Add("Room B", "127.0.0.2", "1234");
-                app.CloseBox();
-                app.Add("Room A", "127.0.0.3", "1234");
-                app.CloseBox();
-                app.Add("Room C", "127.0.0.3", "");
-                app.CloseBox();
-                Assert.Single(app.Rows());
-                Assert.Single(App.SavedList());
+                    app.Add("Room B", "127.0.0.2", "1234");
+                    app.CloseBox();
+                    app.Add("Room A", "127.0.0.3", "1234");
+                    app.CloseBox();
+                    app.Add("Room C", "127.0.0.3", "");
+                    app.CloseBox();
+                    Assert.Single(app.Rows());
+                    Assert.Single(App.SavedList());
+                }
+                using (var again = new App(saved))
+                    again.WaitStatus(0, "Connected");
             }
         }
 
@@ -75,7 +82,7 @@ namespace VCUtility.Tests
                     App.Raise(edit, "OnKeyDown", new KeyEventArgs(Keys.Return));
                 });
                 Assert.Equal("Board Room", app.Cell(0, 1));
-                Assert.Equal(new[] { "Board%20Room 127.0.0.2 1234" }, App.SavedList());
+                Assert.Equal(new[] { "Board%20Room 127.0.0.2" }, App.SavedList());
             }
         }
 
@@ -95,7 +102,7 @@ namespace VCUtility.Tests
                     app.List.Items[2].Checked = false;
                     app.Get<Button>("buttonDeleteVC").PerformClick();
                 });
-                Assert.Equal(new[] { "C 127.0.0.4 1234" }, App.SavedList());
+                Assert.Equal(new[] { "C 127.0.0.4" }, App.SavedList());
                 Assert.Equal("1", app.Cell(0, 0));
                 app.WaitStatus(0, "Connected");
             }

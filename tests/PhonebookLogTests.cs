@@ -25,7 +25,7 @@ namespace VCUtility.Tests
         [Fact]
         public void ExportPhonebooks_WritesAFileForEachCheckedDevice()
         {
-            using (new Device("127.0.0.2", "1234", "--name", "RoomA"))
+            using (var roomA = new Device("127.0.0.2", "1234", "--name", "RoomA"))
             using (new Device("127.0.0.3", "1234", "--name", "RoomB"))
             using (var app = new App("A 127.0.0.2 1234", "B 127.0.0.3 1234"))
             {
@@ -35,6 +35,12 @@ namespace VCUtility.Tests
                 Assert.Contains("Name=\"RoomA\"", File.ReadAllText(Path.Combine(dir, "VCPhoneBook_127.0.0.2.xml")));
                 Assert.Contains("Name=\"RoomB\"", File.ReadAllText(Path.Combine(dir, "VCPhoneBook_127.0.0.3.xml")));
                 Assert.Equal("Completed", app.Cell(1, 8));
+
+                roomA.Dispose();
+                dir = EmptyFolder("phonebooks");
+                app.Ui(() => app.Call("PBExportApply", dir));
+                Assert.Equal("Completed", app.Cell(0, 8));
+                Assert.True(File.Exists(Path.Combine(dir, "VCPhoneBook_127.0.0.3.xml")));
             }
         }
 
