@@ -1066,7 +1066,7 @@ namespace VCUtility
         private void Login(String IP, String Password, Int32 DeviceNumber, Boolean ConnectSocketIO = true)
         {
             Boolean IsConnected;
-            Int32 i, j;
+            Int32 i;
             String ErrorMessage;
 
 
@@ -1127,14 +1127,12 @@ namespace VCUtility
                     {
                         for (i = 0; i < Threads.Count; i++)
                         {
-                            j = i;
-
-                            if (Threads[j] != null)
+                            if (Threads[i] != null)
                             {
-                                if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                                if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                                 {
-                                    Threads.RemoveAt(j);
-                                    ThreadRunning.RemoveAt(j);
+                                    Threads.RemoveAt(i);
+                                    ThreadRunning.RemoveAt(i);
                                     break;
                                 }
                             }
@@ -1195,14 +1193,12 @@ namespace VCUtility
             {
                 for (i = 0; i < Threads.Count; i++)
                 {
-                    j = i;
-
-                    if (Threads[j] != null)
+                    if (Threads[i] != null)
                     {
-                        if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                        if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                         {
-                            Threads.RemoveAt(j);
-                            ThreadRunning.RemoveAt(j);
+                            Threads.RemoveAt(i);
+                            ThreadRunning.RemoveAt(i);
                             break;
                         }
                     }
@@ -1316,7 +1312,7 @@ namespace VCUtility
         private void ReLogin(String IP, String Password, Int32 DeviceNumber)
         {
             Boolean IsConnected, IsSVC;
-            Int32 i, j;
+            Int32 i;
 
             //Do Login  
             {
@@ -1361,14 +1357,12 @@ namespace VCUtility
                     {
                         for (i = 0; i < Threads.Count; i++)
                         {
-                            j = i;
-
-                            if (Threads[j] != null)
+                            if (Threads[i] != null)
                             {
-                                if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                                if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                                 {
-                                    Threads.RemoveAt(j);
-                                    ThreadRunning.RemoveAt(j);
+                                    Threads.RemoveAt(i);
+                                    ThreadRunning.RemoveAt(i);
                                     break;
                                 }
                             }
@@ -1438,14 +1432,12 @@ namespace VCUtility
             {
                 for (i = 0; i < Threads.Count; i++)
                 {
-                    j = i;
-
-                    if (Threads[j] != null)
+                    if (Threads[i] != null)
                     {
-                        if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                        if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                         {
-                            Threads.RemoveAt(j);
-                            ThreadRunning.RemoveAt(j);
+                            Threads.RemoveAt(i);
+                            ThreadRunning.RemoveAt(i);
                             break;
                         }
                     }
@@ -1501,14 +1493,11 @@ namespace VCUtility
             {
                 for (Int32 i = 0; i < Threads.Count; i++)
                 {
-                    Int32 j = i;
-
-
-                    if (Threads[j] != null)
+                    if (Threads[i] != null)
                     {
-                        if (Threads[j].IsAlive == true)
+                        if (Threads[i].IsAlive == true)
                         {
-                            Threads[j].Abort();
+                            Threads[i].Abort();
                         }
                     }
 
@@ -1628,20 +1617,16 @@ namespace VCUtility
 
 
 
-            Int32 j;
-
             lock (ThreadLock)
             {
                 for (i = 0; i < Threads.Count; i++)
                 {
-                    j = i;
-
-                    if (Threads[j] != null)
+                    if (Threads[i] != null)
                     {
-                        if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                        if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                         {
-                            Threads.RemoveAt(j);
-                            ThreadRunning.RemoveAt(j);
+                            Threads.RemoveAt(i);
+                            ThreadRunning.RemoveAt(i);
                             break;
                         }
                     }
@@ -1655,7 +1640,7 @@ namespace VCUtility
 
         private void FirmwareUpgradeOneDevice(String FirmwarePath,  Int32 DeviceNumber)
         {
-            Int32 i, j;
+            Int32 i;
             Boolean IsConnected;
             String FirmwareStatus;
 
@@ -1676,14 +1661,12 @@ namespace VCUtility
                     {
                         for (i = 0; i < Threads.Count; i++)
                         {
-                            j = i;
-
-                            if (Threads[j] != null)
+                            if (Threads[i] != null)
                             {
-                                if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                                if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                                 {
-                                    Threads.RemoveAt(j);
-                                    ThreadRunning.RemoveAt(j);
+                                    Threads.RemoveAt(i);
+                                    ThreadRunning.RemoveAt(i);
                                     break;
                                 }
                             }
@@ -1734,14 +1717,12 @@ namespace VCUtility
             {
                 for (i = 0; i < Threads.Count; i++)
                 {
-                    j = i;
-
-                    if (Threads[j] != null)
+                    if (Threads[i] != null)
                     {
-                        if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                        if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                         {
-                            Threads.RemoveAt(j);
-                            ThreadRunning.RemoveAt(j);
+                            Threads.RemoveAt(i);
+                            ThreadRunning.RemoveAt(i);
                             break;
                         }
                     }
@@ -1752,7 +1733,7 @@ namespace VCUtility
 
         private void AbortFirmwareUpgrade(Int32 DeviceNumber)
         {
-            Int32 i, j;
+            Int32 i;
 
             lock (FWUpgradeAbortLock)
             {
@@ -1776,14 +1757,12 @@ namespace VCUtility
                     {
                         for (i = 0; i < Threads.Count; i++)
                         {
-                            j = i;
-
-                            if (Threads[j] != null)
+                            if (Threads[i] != null)
                             {
-                                if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                                if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                                 {
-                                    Threads.RemoveAt(j);
-                                    ThreadRunning.RemoveAt(j);
+                                    Threads.RemoveAt(i);
+                                    ThreadRunning.RemoveAt(i);
                                     break;
                                 }
                             }
@@ -1838,14 +1817,12 @@ namespace VCUtility
                 {
                     for (i = 0; i < Threads.Count; i++)
                     {
-                        j = i;
-
-                        if (Threads[j] != null)
+                        if (Threads[i] != null)
                         {
-                            if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                            if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                             {
-                                Threads.RemoveAt(j);
-                                ThreadRunning.RemoveAt(j);
+                                Threads.RemoveAt(i);
+                                ThreadRunning.RemoveAt(i);
                                 break;
                             }
                         }
@@ -1900,7 +1877,7 @@ namespace VCUtility
 
         private void PBImportApply(String ImportFile, Int32 DeviceNumber)
         {
-            Int32 i, j;
+            Int32 i;
             MethodInvoker SetTextAction1 = null, SetTextAction2 = null;
 
             Console.WriteLine(ImportFile);
@@ -1941,14 +1918,12 @@ namespace VCUtility
             {
                 for (i = 0; i < Threads.Count; i++)
                 {
-                    j = i;
-
-                    if (Threads[j] != null)
+                    if (Threads[i] != null)
                     {
-                        if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                        if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                         {
-                            Threads.RemoveAt(j);
-                            ThreadRunning.RemoveAt(j);
+                            Threads.RemoveAt(i);
+                            ThreadRunning.RemoveAt(i);
                             break;
                         }
                     }
@@ -1961,7 +1936,7 @@ namespace VCUtility
         private void LogExportApply(String LogExportPath)
         {
             List<Int32> CheckedDevices = new List<Int32>();
-            Int32 i, j;
+            Int32 i;
             MethodInvoker GetCheckedDevicesAction = null;
 
             if (listViewVCList.InvokeRequired)
@@ -2049,14 +2024,12 @@ namespace VCUtility
             {
                 for (i = 0; i < Threads.Count; i++)
                 {
-                    j = i;
-
-                    if (Threads[j] != null)
+                    if (Threads[i] != null)
                     {
-                        if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                        if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                         {
-                            Threads.RemoveAt(j);
-                            ThreadRunning.RemoveAt(j);
+                            Threads.RemoveAt(i);
+                            ThreadRunning.RemoveAt(i);
                             break;
                         }
                     }
@@ -2083,22 +2056,20 @@ namespace VCUtility
             Console.WriteLine(ExportResult);
 
             Interlocked.Decrement(ref DeviceProcessingCounter);
-            Int32 i, j, k, l;
+            Int32 i, k;
 
             lock(ThreadLock)
             {
                 //避免abort時進去out of range
                 for (i = 0; i < Threads.Count; i++)
                 {
-                    j = i;
-
-                    if (ProgressBarThreadID == Threads[j].ManagedThreadId)
+                    if (ProgressBarThreadID == Threads[i].ManagedThreadId)
                     {
-                        if (Threads[j] != null)
+                        if (Threads[i] != null)
                         {
-                            if (Threads[j].IsAlive == true)
+                            if (Threads[i].IsAlive == true)
                             {
-                                ThreadRunning[j] = false;
+                                ThreadRunning[i] = false;
                             }
                         }
                     }
@@ -2107,14 +2078,12 @@ namespace VCUtility
 
                 for (k = 0; k < Threads.Count; k++)
                 {
-                    l = k;
-
-                    if (Threads[l] != null)
+                    if (Threads[k] != null)
                     {
-                        if (Thread.CurrentThread.ManagedThreadId == Threads[l].ManagedThreadId)
+                        if (Thread.CurrentThread.ManagedThreadId == Threads[k].ManagedThreadId)
                         {
-                            Threads.RemoveAt(l);
-                            ThreadRunning.RemoveAt(l);
+                            Threads.RemoveAt(k);
+                            ThreadRunning.RemoveAt(k);
                             break;
                         }
                     }
@@ -2126,7 +2095,7 @@ namespace VCUtility
         private void ShowApplyProgress(Int32 DeviceNumber)
         {
             float TransitFileStatus;
-            Int32 ProcessCounter, i, j;
+            Int32 ProcessCounter, i;
             Boolean IsOutOfThreadRange;
             MethodInvoker AddProgressBarAction = null;
             MethodInvoker RemoveProgressBarAction = null;
@@ -2198,15 +2167,14 @@ namespace VCUtility
                 {
                     for (i = 0; i < Threads.Count; i++)
                     {
-                        j = i;
-                        if (Threads[j] != null)
+                        if (Threads[i] != null)
                         {
                             if(Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                             {
-                                if (ThreadRunning[j] == false)
+                                if (ThreadRunning[i] == false)
                                 {
-                                    Threads.RemoveAt(j);
-                                    ThreadRunning.RemoveAt(j);
+                                    Threads.RemoveAt(i);
+                                    ThreadRunning.RemoveAt(i);
                                     IsOutOfThreadRange = true;
                                     break;
                                 }
@@ -2237,16 +2205,14 @@ namespace VCUtility
             {
                 for (i = 0; i < Threads.Count; i++)
                 {
-                    j = i;
-
-                    if (Threads[j] != null)
+                    if (Threads[i] != null)
                     {
-                        if (Thread.CurrentThread.ManagedThreadId == Threads[j].ManagedThreadId)
+                        if (Thread.CurrentThread.ManagedThreadId == Threads[i].ManagedThreadId)
                         {
-                            if (ThreadRunning[j] == false)
+                            if (ThreadRunning[i] == false)
                             {
-                                Threads.RemoveAt(j);
-                                ThreadRunning.RemoveAt(j);
+                                Threads.RemoveAt(i);
+                                ThreadRunning.RemoveAt(i);
                                 break;
                             }
                         }
