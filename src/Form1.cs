@@ -1233,18 +1233,14 @@ namespace VCUtility
                     Int32 tmpIndex = i;
                     String SystemStatus = "";
                     String IP = "";
-                    MethodInvoker RefreshControlButtonAction = null;
 
                     if (listViewVCList.InvokeRequired)
                     {
-                        if (RefreshControlButtonAction == null)
-                        {
-                            listViewVCList.Invoke(new MethodInvoker(() =>
-                            {                               
-                                SystemStatus = listViewVCList.Items[tmpIndex].SubItems[2].Text;
-                                IP = listViewVCList.Items[tmpIndex].SubItems[6].Text;
-                            }));
-                        }
+                        listViewVCList.Invoke(new MethodInvoker(() =>
+                        {                               
+                            SystemStatus = listViewVCList.Items[tmpIndex].SubItems[2].Text;
+                            IP = listViewVCList.Items[tmpIndex].SubItems[6].Text;
+                        }));
                     }
                     if(SystemStatus == "REBOOTING" || 
                         SystemStatus.Contains("Firmware File Error") || 
@@ -1547,7 +1543,6 @@ namespace VCUtility
 
             for (i = 0; i < CheckedDevices.Count; i++)
             {
-                MethodInvoker ProgressBarAction = null;
                 Int32 tmpIndex = i;
                 String SystemStatus = "";
 
@@ -1575,27 +1570,24 @@ namespace VCUtility
 
                 if (listViewVCList.InvokeRequired)
                 {
-                    if (ProgressBarAction == null)
+                    listViewVCList.Invoke(new MethodInvoker(() =>
                     {
-                        listViewVCList.Invoke(new MethodInvoker(() =>
+                        if (listViewVCList.Items[CheckedDevices[tmpIndex]].Checked == true)
                         {
-                            if (listViewVCList.Items[CheckedDevices[tmpIndex]].Checked == true)
-                            {
-                                listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[2].ForeColor = Color.Black;
-                                listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems.Add("ProgressBar");
-                                Rectangle subItemRect = listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[8].Bounds;
+                            listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[2].ForeColor = Color.Black;
+                            listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems.Add("ProgressBar");
+                            Rectangle subItemRect = listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[8].Bounds;
 
-                                myProgressBar.SetBounds(subItemRect.X, subItemRect.Y, subItemRect.Width, subItemRect.Height);     //設定位置
-                                myProgressBar.Minimum = 0;
-                                myProgressBar.Maximum = 100;
-                                myProgressBar.Value = 0;
-                                myProgressBar.Name = listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[6].Text;
-                                myProgressBar.Visible = false;      //解決ProgressBar開啟時從上一列偏移過來的問題
-                                listViewVCList.Controls.Add(myProgressBar);
-                            }
+                            myProgressBar.SetBounds(subItemRect.X, subItemRect.Y, subItemRect.Width, subItemRect.Height);     //設定位置
+                            myProgressBar.Minimum = 0;
+                            myProgressBar.Maximum = 100;
+                            myProgressBar.Value = 0;
+                            myProgressBar.Name = listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[6].Text;
+                            myProgressBar.Visible = false;      //解決ProgressBar開啟時從上一列偏移過來的問題
+                            listViewVCList.Controls.Add(myProgressBar);
+                        }
 
-                        }));
-                    }
+                    }));
                 }
 
                 listViewVCList.Invoke(new MethodInvoker(() => { ProgressBars.Add(myProgressBar); }));
@@ -1878,7 +1870,6 @@ namespace VCUtility
         private void PBImportApply(String ImportFile, Int32 DeviceNumber)
         {
             Int32 i;
-            MethodInvoker SetTextAction1 = null, SetTextAction2 = null;
 
             Console.WriteLine(ImportFile);
 
@@ -1890,26 +1881,20 @@ namespace VCUtility
 
             if(listViewVCList.InvokeRequired)
             {
-                if (SetTextAction1 == null)
+                listViewVCList.Invoke(new MethodInvoker(() =>
                 {
-                    listViewVCList.Invoke(new MethodInvoker(() =>
-                    {
-                        listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing Import Phonebook";
-                    }));
-                }
+                    listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing Import Phonebook";
+                }));
             }
 
             String ImportResult = vcUApiOBJs.vcUtipt_importphoneBook(DeviceNumber, ImportFile);
 
             if (listViewVCList.InvokeRequired)
             {
-                if (SetTextAction2 == null)
+                listViewVCList.Invoke(new MethodInvoker(() =>
                 {
-                    listViewVCList.Invoke(new MethodInvoker(() =>
-                    {
-                        listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Completed";
-                    }));
-                }
+                    listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Completed";
+                }));
             }
 
             Console.WriteLine(ImportResult);
@@ -1937,36 +1922,31 @@ namespace VCUtility
         {
             List<Int32> CheckedDevices = new List<Int32>();
             Int32 i;
-            MethodInvoker GetCheckedDevicesAction = null;
 
             if (listViewVCList.InvokeRequired)
             {
-                if (GetCheckedDevicesAction == null)
+                listViewVCList.Invoke(new MethodInvoker(() =>
                 {
-                    listViewVCList.Invoke(new MethodInvoker(() =>
+                    for (Int32 k = 0; k < listViewVCList.Items.Count; k++)
                     {
-                        for (Int32 k = 0; k < listViewVCList.Items.Count; k++)
+                        if (listViewVCList.Items[k].Checked == true)
                         {
-                            if (listViewVCList.Items[k].Checked == true)
+                            if (listViewVCList.Items[k].SubItems[2].Text == "Connected" ||
+                                listViewVCList.Items[k].SubItems[2].Text == "Busy")
                             {
-                                if (listViewVCList.Items[k].SubItems[2].Text == "Connected" ||
-                                    listViewVCList.Items[k].SubItems[2].Text == "Busy")
+                                if (!listViewVCList.Items[k].SubItems[8].Text.Contains("Processing"))
                                 {
-                                    if (!listViewVCList.Items[k].SubItems[8].Text.Contains("Processing"))
-                                    {
-                                        CheckedDevices.Add(k);
-                                    }
+                                    CheckedDevices.Add(k);
                                 }
                             }
                         }
-                    }));
-                }
+                    }
+                }));
             }
 
 
             for (i = 0; i < CheckedDevices.Count; i++)
             {
-                MethodInvoker UpdateExportTextBoxAction = null;
                 Int32 tmpIndex = i;
 
                 while (DeviceProcessingCounter >= 3)
@@ -1992,16 +1972,13 @@ namespace VCUtility
 
                 if (listViewVCList.InvokeRequired)
                 {
-                    if (UpdateExportTextBoxAction == null)
+                    listViewVCList.Invoke(new MethodInvoker(() =>
                     {
-                        listViewVCList.Invoke(new MethodInvoker(() =>
-                        {
-                            LogPathWithFileName = LogExportPath + "\\VCLog_" + listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[6].Text + ".rar";
-                            Console.WriteLine(LogPathWithFileName);
+                        LogPathWithFileName = LogExportPath + "\\VCLog_" + listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[6].Text + ".rar";
+                        Console.WriteLine(LogPathWithFileName);
 
-                            listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[8].Text = "Processing...";
-                        }));
-                    }
+                        listViewVCList.Items[CheckedDevices[tmpIndex]].SubItems[8].Text = "Processing...";
+                    }));
                 }
 
                 Thread ThreadLogExportApplyOneDevice = new Thread(() =>
@@ -2097,37 +2074,30 @@ namespace VCUtility
             float TransitFileStatus;
             Int32 ProcessCounter, i;
             Boolean IsOutOfThreadRange;
-            MethodInvoker AddProgressBarAction = null;
-            MethodInvoker RemoveProgressBarAction = null;
             System.Drawing.Rectangle subItemRect;
             CustomProgressBar myProgressBar = new CustomProgressBar();
 
 
             if(listViewVCList.InvokeRequired)
             {
-                if(AddProgressBarAction == null)
+                listViewVCList.Invoke(new MethodInvoker(() =>
                 {
-                    listViewVCList.Invoke(new MethodInvoker(() =>
-                    {
-                        listViewVCList.Items[DeviceNumber].SubItems.Add("ProgressBar");
-                        subItemRect = listViewVCList.Items[DeviceNumber].SubItems[8].Bounds;
+                    listViewVCList.Items[DeviceNumber].SubItems.Add("ProgressBar");
+                    subItemRect = listViewVCList.Items[DeviceNumber].SubItems[8].Bounds;
 
-                        myProgressBar.SetBounds(subItemRect.X, subItemRect.Y, subItemRect.Width, subItemRect.Height);     //設定位置
-                        myProgressBar.Minimum = 0;
-                        myProgressBar.Maximum = 100;
-                        myProgressBar.Value = 0;
-                        myProgressBar.Name = listViewVCList.Items[DeviceNumber].SubItems[6].Text;
-                        myProgressBar.Visible = false;      //解決ProgressBar開啟時從上一列偏移過來的問題
-                        listViewVCList.Controls.Add(myProgressBar);
-                    }));
-                }
+                    myProgressBar.SetBounds(subItemRect.X, subItemRect.Y, subItemRect.Width, subItemRect.Height);     //設定位置
+                    myProgressBar.Minimum = 0;
+                    myProgressBar.Maximum = 100;
+                    myProgressBar.Value = 0;
+                    myProgressBar.Name = listViewVCList.Items[DeviceNumber].SubItems[6].Text;
+                    myProgressBar.Visible = false;      //解決ProgressBar開啟時從上一列偏移過來的問題
+                    listViewVCList.Controls.Add(myProgressBar);
+                }));
             }
 
             ProcessCounter = 0;
             do
             {
-
-                MethodInvoker SetTextAction = null;
                 TransitFileStatus = vcUApiOBJs.vcUtipt_getTransitFileStatus(DeviceNumber);
                 Console.WriteLine(TransitFileStatus.ToString());
                 System.Threading.Thread.Sleep(1000);
@@ -2135,30 +2105,25 @@ namespace VCUtility
 
                 if (listViewVCList.InvokeRequired)
                 {
+                    listViewVCList.Invoke(new MethodInvoker(() => 
+                    {
+                        myProgressBar.Value = (Int32)(TransitFileStatus * 100);
 
-                    if (SetTextAction == null)
-                    {                        
-
-                        listViewVCList.Invoke(new MethodInvoker(() => 
+                        if(myProgressBar.Value > 0)
                         {
-                            myProgressBar.Value = (Int32)(TransitFileStatus * 100);
+                            myProgressBar.Visible = true; //解決ProgressBar開啟時SPEED跟著開啟的問題
+                        }
 
-                            if(myProgressBar.Value > 0)
-                            {
-                                myProgressBar.Visible = true; //解決ProgressBar開啟時SPEED跟著開啟的問題
-                            }
+                        if (ProcessCounter % 4 == 0)
+                            listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing";
+                        else if (ProcessCounter % 4 == 1)
+                            listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing.";
+                        else if (ProcessCounter % 4 == 2)
+                            listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing..";
+                        else if (ProcessCounter % 4 == 3)
+                            listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing...";
 
-                            if (ProcessCounter % 4 == 0)
-                                listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing";
-                            else if (ProcessCounter % 4 == 1)
-                                listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing.";
-                            else if (ProcessCounter % 4 == 2)
-                                listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing..";
-                            else if (ProcessCounter % 4 == 3)
-                                listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Processing...";
-
-                        }));
-                    }
+                    }));
                 }
 
                 IsOutOfThreadRange = false;
@@ -2189,16 +2154,13 @@ namespace VCUtility
 
             if (listViewVCList.InvokeRequired)
             {
-                if (RemoveProgressBarAction == null)
+                listViewVCList.Invoke(new MethodInvoker(() =>
                 {
-                    listViewVCList.Invoke(new MethodInvoker(() =>
-                    {
-                        myProgressBar.Value = 100;
-                        System.Threading.Thread.Sleep(500);
-                        listViewVCList.Controls.RemoveByKey(listViewVCList.Items[DeviceNumber].SubItems[6].Text);
-                        listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Completed";
-                    }));
-                }
+                    myProgressBar.Value = 100;
+                    System.Threading.Thread.Sleep(500);
+                    listViewVCList.Controls.RemoveByKey(listViewVCList.Items[DeviceNumber].SubItems[6].Text);
+                    listViewVCList.Items[DeviceNumber].SubItems[8].Text = "Completed";
+                }));
             }
 
             lock(ThreadLock)
