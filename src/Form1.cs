@@ -188,7 +188,6 @@ namespace VCUtility
         void listViewVCList_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             ListView MyLV = sender as ListView;
-            int ColumnWidths = MyLV.Columns[0].Width;
 
             if (MyLV.Items.Count == 0)
                 return;
@@ -197,7 +196,7 @@ namespace VCUtility
             {
                 Int32 ScrollPosition = GetScrollPos(MyLV.Handle, 1); //捲動條位置
 
-                SelectedRowNumber = ((Int32)e.Y - 24 + ScrollPosition * 16) / 16;
+                SelectedRowNumber = (e.Y - 24 + ScrollPosition * 16) / 16;
                 if(SelectedRowNumber < MyLV.Items.Count)
                 {
                     Int32 XUpperLeft = 52 + MyLV.Location.X + groupBoxListVC.Location.X,
@@ -273,8 +272,6 @@ namespace VCUtility
         //用來調整Child寬度
         void lvt_ColumnWidthChanging(object sender, System.Windows.Forms.ColumnWidthChangingEventArgs e)
         {
-            int w = e.NewWidth;
-
             foreach (System.Windows.Forms.Control c in listViewVCList.Controls)
             {
                 for (int i = 0; i < listViewVCList.Items.Count; i++)
@@ -1307,7 +1304,7 @@ namespace VCUtility
 
         private void ReLogin(String IP, String Password, Int32 DeviceNumber)
         {
-            Boolean IsConnected, IsSVC;
+            Boolean IsConnected;
             Int32 i;
 
             //Do Login  
@@ -1387,7 +1384,6 @@ namespace VCUtility
                         listViewVCList.Items[DeviceNumber].SubItems[7].Text = MacAddr;
                         listViewVCList.Items[DeviceNumber].SubItems[2].Text = LoginResult;
                         listViewVCList.Items[DeviceNumber].SubItems[2].ForeColor = Color.Black;
-                        IsSVC = listViewVCList.Items[DeviceNumber].SubItems[3].Text.Contains("SVC");
                         buttonDeleteVC.Enabled = true;
                     }));
                 }
@@ -1399,7 +1395,6 @@ namespace VCUtility
                     listViewVCList.Items[DeviceNumber].SubItems[7].Text = MacAddr;
                     listViewVCList.Items[DeviceNumber].SubItems[2].Text = LoginResult;
                     listViewVCList.Items[DeviceNumber].SubItems[2].ForeColor = Color.Black;
-                    IsSVC = listViewVCList.Items[DeviceNumber].SubItems[3].Text.Contains("SVC");
                     buttonDeleteVC.Enabled = true;
                 }
 
