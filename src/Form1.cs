@@ -114,7 +114,7 @@ namespace VCUtility
             groupBoxExportLog.MouseClick += new System.Windows.Forms.MouseEventHandler(this.Form_MouseClick);
             groupBoxListVC.MouseClick += new System.Windows.Forms.MouseEventHandler(this.Form_MouseClick);
 
-            listViewVCList.MouseDown += new System.Windows.Forms.MouseEventHandler(this.listViewVCList_MouseDoubleClick);
+            listViewVCList.MouseDown += new System.Windows.Forms.MouseEventHandler(this.listViewVCList_MouseDown);
             listViewVCList.ColumnWidthChanging += new System.Windows.Forms.ColumnWidthChangingEventHandler(this.lvt_ColumnWidthChanging);
             listViewVCList.ItemCheck += new System.Windows.Forms.ItemCheckEventHandler(this.listViewVCList_ItemCheck);
 
@@ -163,18 +163,18 @@ namespace VCUtility
                 return;
             }
 
-            Boolean IsApplay = false;
+            Boolean IsUploading = false;
 
             for(Int32 i = 0; i < listViewVCList.Items.Count; i++)
             {
                 if(listViewVCList.Items[i].SubItems[2].Text == "UPLOADING")
                 {
-                    IsApplay = true;
+                    IsUploading = true;
                     break;
                 }
             }
 
-            if (IsApplay == true)
+            if (IsUploading == true)
             {
                 ConfirmMessageBox.Show();
                 e.Cancel = true; //將事件狀態改為show cancel
@@ -185,7 +185,7 @@ namespace VCUtility
 
         }
 
-        void listViewVCList_MouseDoubleClick(object sender, System.Windows.Forms.MouseEventArgs e)
+        void listViewVCList_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             ListView MyLV = sender as ListView;
 
